@@ -126,7 +126,7 @@ public static class Program
             case string text:
                 return text;
             case IDictionary dictionary:
-                return dictionary.Count > 8 ? dictionary.Count + " entries" : "{" + string.Join(", ", dictionary.Cast<DictionaryEntry>().Select(e => e.Key + ": " + Show(e.Value))) + "}";
+                return dictionary.Count > 8 ? dictionary.Count + " entries" : "{" + string.Join(", ", dictionary.Keys.Cast<object>().Select(k => k + ": " + Show(dictionary[k]))) + "}";
             case IEnumerable items:
                 return "[" + string.Join(", ", items.Cast<object>().Select(Show)) + "]";
             case IFormattable number:

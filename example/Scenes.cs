@@ -165,7 +165,8 @@ public static class Scenes
         TileBase floor = ScriptableObject.CreateInstance<TileBase>();
         rooms.rooms = new[]
         {
-            new RoomData { prefab = Room("SquareRoom", prefabs, 7, 7, rooms, floor, true, true), minDepth = 0, maxDepth = 2 },
+            new RoomData { prefab = Room("SquareRoom", prefabs, 7, 7, rooms, floor, true, true), minDepth = 0, maxDepth = 1 },
+            new RoomData { prefab = Room("SmallRoom", prefabs, 5, 5, rooms, floor, true, true), minDepth = 1, maxDepth = 3 },
             new RoomData { prefab = Room("Corridor", prefabs, 3, 9, rooms, floor, true, false), minDepth = 0, maxDepth = 3 },
             new RoomData { prefab = Room("Hall", prefabs, 11, 9, rooms, floor, false, true), minDepth = 1, maxDepth = 3 },
         };

@@ -173,9 +173,6 @@ public class Enemy : MonoBehaviour
         }
         else if (collision.gameObject.GetComponent<PlayerController>() != null)
         {
-            // This path takes health here and again inside PlayerDamage, so a trigger touch costs
-            // 2 health.
-            collision.gameObject.GetComponent<PlayerController>()._health--;
             PlayerDamage();
         }
         

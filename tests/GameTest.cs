@@ -41,6 +41,40 @@ public abstract class GameTest : IDisposable
         }
     }
 
+    /// <summary>The dungeon, generated, with the player facing up.</summary>
+    protected static PlayerController StartDungeon()
+    {
+        Input.mousePosition = new Vector3(400, 600, 0);
+        Load("DungeonScene");
+        Wait(0.2f);
+        return Find<PlayerController>("Player");
+    }
+
+    /// <summary>Hands the player a weapon as SlotManager does.</summary>
+    protected static void Give(PlayerController player, int weapon)
+    {
+        player._whichweapon = weapon;
+        player.ChangeWeapon();
+    }
+
+    /// <summary>Mouse button 0 down for one frame, then up for one.</summary>
+    protected static void Click()
+    {
+        Input.SetMouseButton(true);
+        Engine.Frame();
+        Input.SetMouseButton(false);
+        Engine.Frame();
+    }
+
+    /// <summary>Puts an enemy at a place; speed 0 keeps it there.</summary>
+    protected static Enemy Place(string name, float x, float y, float speed = 2)
+    {
+        GameObject enemy = GameObject.Find(name);
+        enemy.transform.position = new Vector3(x, y, 0);
+        enemy.GetComponent<UnityEngine.AI.NavMeshAgent>().speed = speed;
+        return enemy.GetComponent<Enemy>();
+    }
+
     protected static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
 
     protected static T Get<T>(object target, string field) => (T)Field(target, field).GetValue(target);
