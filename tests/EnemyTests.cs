@@ -8,10 +8,12 @@ public class EnemyTests : GameTest
     {
         PlayerController player = StartDungeon();
         Enemy ghost = Place("Enemy2", 10, 0);
+        Enemy enemy = Place("Enemy1", -10, 0);
         Wait(1);
         Assert.Equal(8, ghost.transform.position.x, 1);
+        Assert.Equal(-8, enemy.transform.position.x, 1);
 
-        Enemy enemy = Place("Enemy1", 0, 1.5f, 0);
+        Place("Enemy1", 0, 1.5f, 0);
         Click();
         Assert.Equal(Color.red, enemy.GetComponent<SpriteRenderer>().color);
         Assert.Equal(1, Printed("post Play_OldManDamaged on Enemy1"));

@@ -84,6 +84,7 @@ public class PlayerTests : GameTest
         Assert.True(laser.enabled);
 
         Give(player, 5);
+        Wait(0.02f);
         Color first = laser.startColor;
         Wait(0.2f);
         Assert.NotEqual(first, laser.startColor);
