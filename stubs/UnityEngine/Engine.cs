@@ -327,10 +327,9 @@ namespace UnityEngine
         internal static void Clear()
         {
             _next.Clear();
+            _down.Clear();
             _axes.Clear();
-            _nextHeld = false;
-            NextFrame();
-            NextFrame();
+            _held = _wasHeld = _nextHeld = false;
             mousePosition = Vector3.zero;
         }
 
