@@ -1,4 +1,5 @@
-// Stand-in for Unity's Transform: a hierarchy with positions and rotations about Z (the game is 2D).
+// Stand-in for Unity's Transform: a hierarchy with positions and rotations about Z (the game is 2D);
+// localScale is kept for the scripts to read but scales nothing.
 using System.Collections.Generic;
 
 namespace UnityEngine
