@@ -29,7 +29,7 @@ public class DungeonGenerate : MonoBehaviour
         for (int i = rooms.Length - 1; i > 0; i--)
         {
             // The range never picks 0, so the first room stays in place and is tried first.
-            int randomIndex = Random.Range(1, i); // Ensure that the first index remains non-zero
+            int randomIndex = Random.Range(1, i + 1); // Ensure that the first index remains non-zero
             RoomData temporary = rooms[randomIndex];
             rooms[randomIndex] = rooms[i];
             rooms[i] = temporary;

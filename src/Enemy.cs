@@ -29,6 +29,7 @@ public class Enemy : MonoBehaviour
     float _ghostmaxTime;
     [SerializeField] int _enemyId;
     bool _ghostinattack;
+    Coroutine _ghostattack;
     [SerializeField] AK.Wwise.Event _akPlayGhostDeath;
     [SerializeField] AK.Wwise.Event _akPlayGhostDamaged;
 
@@ -279,6 +280,12 @@ public class Enemy : MonoBehaviour
         else if (_enemyId == 2)
         {
             _akPlayGhostDeath?.Post(gameObject);
+            // A running or later dash would clear the death stun.
+            _ghostinattack = true;
+            if (_ghostattack != null)
+            {
+                StopCoroutine(_ghostattack);
+            }
             StartCoroutine(DamageRed());
             StartCoroutine(PlayDeathAnim());
         }
@@ -388,9 +395,8 @@ public class Enemy : MonoBehaviour
     void YAnimations()
     {
 
-        // This reads the forward axis; a Z-only rotation keeps it at (0,0,1), so this y stays 0
-        // and IsReversed stays true.
-        float _y = transform.forward.y;
+        // The agent moves the enemy without turning it, so the walking direction is its velocity.
+        float _y = _agent.velocity.y;
         if( _y < 0.03f)
         {
             if(_enemyId == 1)
@@ -459,7 +465,7 @@ public class Enemy : MonoBehaviour
             if (_ghostinattack == false)
             {
                 _ghostinattack = true;
-                StartCoroutine(Ghostattack());
+                _ghostattack = StartCoroutine(Ghostattack());
 
             }
         }

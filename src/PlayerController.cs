@@ -130,7 +130,6 @@ public class PlayerController : MonoBehaviour
                 {
                     LaserDemage(true);
                     _needCooldown = true;
-                    TimerLaser();
                 }
             }
             else

@@ -42,8 +42,8 @@ public class SceneManagement : MonoBehaviour
 
     private void Awake()
     {
-        // The first instance survives scene loads and any later duplicate destroys itself, so
-        // music and the bank start only once.
+        // The first instance survives scene loads and any later duplicate hands it this scene's
+        // panels, then destroys itself, so music and the bank start only once.
         if (_instance == null)
         {
             _instance = this;
@@ -51,6 +51,8 @@ public class SceneManagement : MonoBehaviour
         }
         else if (_instance != this)
         {
+            _instance.creditsScreen = creditsScreen;
+            _instance.menuScreen = menuScreen;
             Destroy(gameObject);
         }
 

@@ -198,6 +198,7 @@ public class SlotManager : MonoBehaviour
     {
         _end = true;
         _slotbegin = true;
+        _spinTime = 0;
         // First phase lasts 4 to 5.5 seconds before the outcome is rolled; the second phase is set
         // to 1 second.
         _spinMaxTime = Random.Range(4, 5.5f);

@@ -12,6 +12,13 @@ public class EnemyTests : GameTest
         Wait(1);
         Assert.Equal(8, ghost.transform.position.x, 1);
         Assert.Equal(-8, enemy.transform.position.x, 1);
+        Scenes.Set(enemy, "_differentanims", true);
+        Place("Enemy1", 0, -10);
+        Wait(0.1f);
+        Assert.False(enemy.GetComponent<Animator>().GetBool("IsReversed"));
+        Place("Enemy1", 0, 10);
+        Wait(0.1f);
+        Assert.True(enemy.GetComponent<Animator>().GetBool("IsReversed"));
 
         Place("Enemy1", 0, 1.5f, 0);
         Click();

@@ -21,6 +21,8 @@ public class MenuTests : GameTest
         Wait(0.1f);
         Assert.Single(Object.FindObjectsOfType<SceneManagement>());
         Assert.Equal(1, Printed("Wwise: post Play_music"));
+        Find<SceneManagement>("SceneManagement").ShowCredits();
+        Assert.True(GameObject.Find("Credits") && !GameObject.Find("Menu"));
         Find<FakeLoader>("FakeLoader").ShowCredits();
         Assert.NotNull(GameObject.Find("BackButton"));
     }

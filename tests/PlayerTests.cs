@@ -80,7 +80,9 @@ public class PlayerTests : GameTest
         Assert.Equal(8, Get<float>(enemy, "_health"));
         Wait(0.9f);
         Assert.False(laser.enabled);
-        Wait(1);
+        Wait(0.6f);
+        Assert.False(laser.enabled);
+        Wait(0.4f);
         Assert.True(laser.enabled);
 
         Give(player, 5);

@@ -100,6 +100,7 @@ namespace UnityEngine.AI
     {
         public bool updateRotation = true, updateUpAxis = true;
         public float speed = 3.5f;
+        public Vector3 velocity;
         internal Vector3? _destination;
 
         public bool SetDestination(Vector3 target)

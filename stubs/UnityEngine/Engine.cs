@@ -9,7 +9,7 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        class Routine
+        class Routine : Coroutine
         {
             public MonoBehaviour owner;
             public IEnumerator body;
@@ -129,14 +129,17 @@ namespace UnityEngine
             }
         }
 
-        internal static void StartCoroutine(MonoBehaviour owner, IEnumerator body)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator body)
         {
             Routine routine = new Routine { owner = owner, body = body };
             if (Step(routine))
             {
                 _routines.Add(routine);
             }
+            return routine;
         }
+
+        internal static void StopCoroutine(Coroutine routine) => _routines.Remove(routine as Routine);
 
         // Runs a coroutine to its next yield: null waits a frame, WaitForSeconds that much game time.
         static bool Step(Routine routine)

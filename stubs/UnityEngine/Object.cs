@@ -100,7 +100,8 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public void StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
+        public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
+        public void StopCoroutine(Coroutine routine) => Engine.StopCoroutine(routine);
         public static void print(object message) => Debug.Log(message);
     }
 
@@ -108,6 +109,8 @@ namespace UnityEngine
     {
         public static T CreateInstance<T>() where T : ScriptableObject, new() => new T();
     }
+
+    public class Coroutine { }
 
     public class WaitForSeconds
     {

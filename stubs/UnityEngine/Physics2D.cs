@@ -102,7 +102,9 @@ namespace UnityEngine
                 Vector3 way = agent._destination.Value - agent.transform.position;
                 way.z = 0;
                 float step = agent.speed * Time.deltaTime;
-                agent.transform.position += way.magnitude <= step ? way : way.normalized * step;
+                Vector3 move = way.magnitude <= step ? way : way.normalized * step;
+                agent.velocity = move / Time.deltaTime;
+                agent.transform.position += move;
             }
             foreach (Rigidbody2D body in Engine.Active<Rigidbody2D>())
             {
