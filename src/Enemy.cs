@@ -19,7 +19,7 @@ public class Enemy : MonoBehaviour
     [SerializeField] private Animator _enemy2Animator;
     [SerializeField] private Animator _enemy3Animator;
     [SerializeField] private LayerMask _playerlayer;
-    bool _isShitting = false;
+    bool _isAttacking = false;
     [SerializeField] private bool _differentanims;
 
     bool _hitbyportal;
@@ -113,7 +113,7 @@ public class Enemy : MonoBehaviour
 
         // Skipped while an attack runs, so overlap cannot start another attack coroutine every
         // physics step.
-        if (_isShitting == false)
+        if (_isAttacking == false)
         {
             Overlap();
         }
@@ -163,7 +163,7 @@ public class Enemy : MonoBehaviour
             // that fired it.
             if(FindAnyObjectByType<WeaponManager>()._weaponPool[_player.GetComponent<PlayerController>()._whichweapon]._isPortalgun == true)
             {
-                StartCoroutine(_portal());
+                StartCoroutine(PortalFreeze());
                 
             }
             else
@@ -188,7 +188,7 @@ public class Enemy : MonoBehaviour
             print("caa");
             if (FindAnyObjectByType<WeaponManager>()._weaponPool[_player.GetComponent<PlayerController>()._whichweapon]._isPortalgun == true)
             {
-                StartCoroutine(_portal());
+                StartCoroutine(PortalFreeze());
 
             }
             else
@@ -207,7 +207,7 @@ public class Enemy : MonoBehaviour
     /// A portal hit freezes the enemy for 5 seconds, then deals one hit of the current weapon's
     /// damage.
     /// </summary>
-    IEnumerator _portal()
+    IEnumerator PortalFreeze()
     {
         _hitbyportal = true;
         print("hitbyportal");
@@ -228,7 +228,7 @@ public class Enemy : MonoBehaviour
             if (Physics2D.OverlapCircle(transform.position, 1,_playerlayer) != null)
             {
 
-                StartCoroutine(_enemyAttack());
+                StartCoroutine(EnemyAttack());
 
             }
 
@@ -265,7 +265,7 @@ public class Enemy : MonoBehaviour
     public void PlayerDamage()
     {
         _akPlayPlayerDamaged?.Post(gameObject);
-        StartCoroutine(Player());
+        StartCoroutine(PlayerDamageRed());
         print("outch");
         _player.GetComponent<PlayerController>()._health--;
     }
@@ -332,11 +332,11 @@ public class Enemy : MonoBehaviour
     /// Attack wind-up of 1 second, then a hit check with radius 2, larger than the trigger radius
     /// of 1, so a player who backs off a little still gets hit.
     /// </summary>
-    IEnumerator _enemyAttack()
+    IEnumerator EnemyAttack()
     {
         
         Debug.Log("Trigger");
-        _isShitting = true;
+        _isAttacking = true;
         if(_enemyId == 1)
         {
             _enemy1Animator.SetBool("IsWalking", false);
@@ -377,7 +377,7 @@ public class Enemy : MonoBehaviour
             _stunned = false;
         }
         // Clearing this flag lets Overlap start the next attack.
-        _isShitting = false;
+        _isAttacking = false;
         yield return null;
     }
 
@@ -481,7 +481,7 @@ public class Enemy : MonoBehaviour
         yield return null;
     }
 
-    IEnumerator Player()
+    IEnumerator PlayerDamageRed()
     {
         _player.transform.GetChild(0).GetComponent<SpriteRenderer>().color = Color.red;
         yield return new WaitForSeconds(0.1f);
