@@ -28,7 +28,7 @@ public class PlayerController : MonoBehaviour
     [SerializeField] LayerMask _enemylayer;
 
     float _maxhealth;
-    Vector3 _hittransform;
+    Vector3 _laserEnd;
     [SerializeField] LineRenderer _laser;
     float _lenght;
     RaycastHit2D _wallhit;
@@ -38,7 +38,7 @@ public class PlayerController : MonoBehaviour
     bool _laserready = true;
     public GameObject _barhealth;
     float _cooltime;
-    float rgbValue;
+    float _hue;
     float _laserDamageTime;
     [SerializeField] float _laserTimerMaxdamege;
     RaycastHit2D _hit;
@@ -56,7 +56,7 @@ public class PlayerController : MonoBehaviour
 
     public Image _reloadUI;
 
-    private Button _slotman;
+    private Button _slotButton;
 
 
     private void Awake()
@@ -67,7 +67,7 @@ public class PlayerController : MonoBehaviour
         _reloadCooldown = _weaponManager._weaponPool[_whichweapon]._firerate;
         _reloadUI.fillAmount = 0;
         // Takes any Button in the scene; full-auto fire needs _isopened to be true on it.
-        _slotman = FindAnyObjectByType<Button>();
+        _slotButton = FindAnyObjectByType<Button>();
 
 
     }
@@ -76,7 +76,7 @@ public class PlayerController : MonoBehaviour
         ChangeWeapon();
         if(_weaponManager._weaponPool[_whichweapon]._haslaser)
         {
-            _hittransform = transform.position;
+            _laserEnd = transform.position;
         }
 
     }
@@ -97,7 +97,7 @@ public class PlayerController : MonoBehaviour
         // rate.
         if (Input.GetMouseButtonDown(0) && _canfire == true && _weaponManager._weaponPool[_whichweapon]._fullauto == false)
         {
-            IsFireArm();
+            Attack();
             _reloadUI.fillAmount = 1;
             StartCoroutine(CanFire());
         }
@@ -134,9 +134,9 @@ public class PlayerController : MonoBehaviour
             }
             else
             {
-                if(_slotman._isopened == true)
+                if(_slotButton._isopened == true)
                 {
-                    IsFireArm();
+                    Attack();
                 StartCoroutine(CanFire());
                 }
                 
@@ -204,21 +204,18 @@ public class PlayerController : MonoBehaviour
     }
     private void SpawnBullet()
     {
-        int _spreadangle = -30;
 
 
         _akPlay_shoot?.Post(gameObject);
         if (_weaponManager._weaponPool[_whichweapon]._isShotgun == true)
         {
             
-            // Five pellets, one per shotgun point, so _shotgunpoints needs at least 5 entries;
-            // _spreadangle is never read.
+            // Five pellets, one per shotgun point, so _shotgunpoints needs at least 5 entries.
             for(int _i = 0; _i < 5; _i++)
             {
                 var _clone = Instantiate(_bullet,_weapontip.transform.position, Quaternion.identity);
                 _clone.GetComponent<SpriteRenderer>().sprite = _weaponManager._weaponPool[_whichweapon]._bulletSprite;
                 _clone.transform.up = _shotgunpoints[_i].position - transform.position;
-                _spreadangle += 15;
             }   
         }
         else
@@ -256,7 +253,7 @@ public class PlayerController : MonoBehaviour
         _reloadUI.fillAmount -= (Time.deltaTime) / _weaponManager._weaponPool[_whichweapon]._firerate;
     }
 
-    void IsFireArm()
+    void Attack()
     {
         if (_weaponManager._weaponPool[_whichweapon]._isfirearm == true)
         {
@@ -280,10 +277,10 @@ public class PlayerController : MonoBehaviour
         
         // The end point eases toward 10 units along the weapon's up axis, so the beam sweeps
         // behind the aim instead of snapping to it.
-        _hittransform = Vector2.Lerp(_hittransform , _weapon.transform.up * 10 + _weapon.transform.position, Time.deltaTime * _weaponManager._weaponPool[_whichweapon]._laserSpeed);
-        _lenght = (_hittransform - _weapon.transform.position).magnitude;
+        _laserEnd = Vector2.Lerp(_laserEnd , _weapon.transform.up * 10 + _weapon.transform.position, Time.deltaTime * _weaponManager._weaponPool[_whichweapon]._laserSpeed);
+        _lenght = (_laserEnd - _weapon.transform.position).magnitude;
         // The ray starts at the weapon but aims from the player center toward the end point.
-        _hit = Physics2D.Raycast(_weapon.transform.position, _hittransform - transform.position, _lenght ,_notplayerMask);
+        _hit = Physics2D.Raycast(_weapon.transform.position, _laserEnd - transform.position, _lenght ,_notplayerMask);
 
         if(_weaponManager._weaponPool[_whichweapon]._isPig == true)
         {
@@ -296,7 +293,7 @@ public class PlayerController : MonoBehaviour
         }
         else
         {
-            _laser.SetPosition(1, _hittransform);
+            _laser.SetPosition(1, _laserEnd);
         }
         _laser.SetPosition(0, _weapon.transform.position);
 
@@ -304,19 +301,19 @@ public class PlayerController : MonoBehaviour
     void PigColor()
     {
         // Hue goes round at 180 degrees per second, one full cycle every 2 seconds.
-        rgbValue += Time.deltaTime * 180f;
-        if (rgbValue > 360)
+        _hue += Time.deltaTime * 180f;
+        if (_hue > 360)
         {
-            rgbValue -= 360;
+            _hue -= 360;
         }
-        _laser.endColor = Color.HSVToRGB(rgbValue / 360, 0.5f, 1);
-        _laser.startColor = Color.HSVToRGB(rgbValue / 360, 0.5f, 1);
+        _laser.endColor = Color.HSVToRGB(_hue / 360, 0.5f, 1);
+        _laser.startColor = Color.HSVToRGB(_hue / 360, 0.5f, 1);
     }
     IEnumerator Laseractive()
     {
         _laser.enabled = false;
         yield return new WaitForSeconds(_weaponManager._weaponPool[_whichweapon]._firerate);
-        _hittransform = transform.position;
+        _laserEnd = transform.position;
         _laserready = true;
         _lasertimer = 0;
         _laser.enabled = true;
@@ -335,7 +332,7 @@ public class PlayerController : MonoBehaviour
         }
         else
         {
-            _hittransform = transform.position;
+            _laserEnd = transform.position;
             _laserready = true;
             _lasertimer = 0;
             _cooltime = 0;
