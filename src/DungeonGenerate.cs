@@ -77,16 +77,16 @@ public class DungeonGenerate : MonoBehaviour
             GameObject instance = Instantiate(selectedRoom.prefab, transform.position + transform.up * 0.5f - transform.right * 0.5f, transform.rotation, transform);
             //Element Parent is used to store multiple tilemaps in one gameobject
             int transformChildCount = instance.transform.childCount;
-            // Moved children leave the list and the next child shifts to the same index, so i2 is
-            // stepped back after each move; only Background stays on the room.
-            int i2 = -1;
-            for (int i1 = 0; i1 < transformChildCount; i1++)
+            // Moved children leave the list and the next child shifts to the same index, so
+            // childIndex is stepped back after each move; only Background stays on the room.
+            int childIndex = -1;
+            for (int i = 0; i < transformChildCount; i++)
             {
-                i2++;
-                if (instance.transform.GetChild(i2).name != "Background")
+                childIndex++;
+                if (instance.transform.GetChild(childIndex).name != "Background")
                 {
-                    instance.transform.GetChild(i2).parent = levelElementParent.levelElementParent;
-                    i2--;
+                    instance.transform.GetChild(childIndex).parent = levelElementParent.levelElementParent;
+                    childIndex--;
                 }
             }
 
