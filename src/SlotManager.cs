@@ -255,9 +255,7 @@ public class SlotManager : MonoBehaviour
             _playercon.ChangeWeapon();
         }
         // Every door in the scene opens after any outcome, a miss included.
-        Door[] Doors = FindObjectsOfType<Door>();
-
-        foreach (Door door in Doors)
+        foreach (Door door in FindObjectsOfType<Door>())
         {
             door.isOpen = true;
         }
